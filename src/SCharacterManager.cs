@@ -528,6 +528,9 @@ public class SCharacterManager : MonoBehaviour
         {
 			if (id < 0)
 			{
+				// Every lane is checked, so two lanes that land in gaps on the same frame are both
+				// recorded.
+				bool safe = true;
 				for (int i = 0; i < RoadManager.laneCount; i++)
 				{
 					if (!jumpings[i])
@@ -540,8 +543,8 @@ public class SCharacterManager : MonoBehaviour
 							&& !Physics.Raycast(theRay02, out rayHit, 6.8f, rayCastLayerMask))
 						{
 							// A fall is recorded in fallingBall only on the first check after a
-							// landing. A lane that goes unsafe without having just landed returns
-							// false without being recorded.
+							// landing. A lane that goes unsafe without having just landed makes the
+							// check fail without being recorded.
 							if (justLanding[i] == true)
 							{
 								justLanding[i] = false;
@@ -556,7 +559,7 @@ public class SCharacterManager : MonoBehaviour
 								}
 							}
 
-							return false;
+							safe = false;
 						}
 						else
 						{
@@ -564,6 +567,7 @@ public class SCharacterManager : MonoBehaviour
 						}
 					}
 				}
+				return safe;
 			}
 			else
 			{
