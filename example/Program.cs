@@ -24,17 +24,10 @@ public static class Program
 				switch (words[0])
 				{
 					case "frames":
-						for (int i = 0; i < int.Parse(words[1]); i++)
-						{
-							Host.Frame(frameTime);
-						}
+						Frames(int.Parse(words[1]));
 						break;
 					case "touch":
-						Host.Frame(frameTime, Enumerable.Range(0, words.Length / 2).Select(i => new Touch
-						{
-							phase = TouchPhase.Began,
-							position = new Vector2(float.Parse(words[2 * i + 1]), float.Parse(words[2 * i + 2]))
-						}).ToArray());
+						Touch(words.Skip(1).Select(float.Parse).ToArray());
 						break;
 					case "click":
 						Button[] buttons = words[1] == "char" ? cm.charSelectBtns : words[1] == "road" ? cm.roadSelectBtns : cm.trailSelectBtns;
@@ -53,6 +46,23 @@ public static class Program
 				Console.WriteLine("cannot do '" + line + "': " + e.GetBaseException().Message);
 			}
 		}
+	}
+
+	public static void Frames(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			Host.Frame(frameTime);
+		}
+	}
+
+	/// <summary>
+	/// Runs one frame with touches that begin at the given screen points, two numbers a point.
+	/// </summary>
+	public static void Touch(params float[] points)
+	{
+		Host.Frame(frameTime, Enumerable.Range(0, points.Length / 2)
+			.Select(i => new Touch { phase = TouchPhase.Began, position = new Vector2(points[2 * i], points[2 * i + 1]) }).ToArray());
 	}
 
 	private static void Show(SCharacterManager cm)

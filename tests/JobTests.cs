@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Program;
 
 // The tests share static state: PlayerPrefs, Input, Time and the game's statics.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,23 +17,6 @@ public class JobTests
 	public JobTests()
 	{
 		PlayerPrefs.DeleteAll();
-	}
-
-	private static void Frames(int count)
-	{
-		for (int i = 0; i < count; i++)
-		{
-			Host.Frame(Program.frameTime);
-		}
-	}
-
-	/// <summary>
-	/// Runs one frame with touches that begin at the given screen points, two numbers a point.
-	/// </summary>
-	private static void Touch(params float[] points)
-	{
-		Host.Frame(Program.frameTime, Enumerable.Range(0, points.Length / 2)
-			.Select(i => new Touch { phase = TouchPhase.Began, position = new Vector2(points[2 * i], points[2 * i + 1]) }).ToArray());
 	}
 
 	private Vector3 Lane(int i)
