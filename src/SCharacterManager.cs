@@ -779,7 +779,6 @@ public class SCharacterManager : MonoBehaviour
 		// lane 0. With start z 0, lane 0 at z 120 and a distance of 10, the result is z 110.
 		revivePos = startPosTransform.position + Vector3.forward *
 			((rigidBodies[0].transform.position.z - reviveBackDistance - startPosTransform.position.z));
-		Managers.soundManager.PlayDieSound();
 		if (SSceneManager.revived == false)
 		{
 			int currentPercentage = Mathf.FloorToInt(((rigidBodies[0].transform.position.z - startPosTransform.position.z)

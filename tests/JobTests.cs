@@ -123,9 +123,12 @@ public class JobTests
 		Assert.Equal(-1, SCharacterManager.fallingBall);
 		Assert.All(cm.rigidBodies.Take(3), b => Assert.Equal(cm.endSpeed * 0.86f, b.velocity.z, 4));
 
+		int plays = Managers.soundManager.audioSource.plays;
 		Frames(60);
 		float z = Lane(0).z;
 		Assert.False(SCharacterManager.isAlive);
+		Assert.Equal(plays + 1, Managers.soundManager.audioSource.plays);
+		Assert.Equal("die", Sound);
 		Assert.All(cm.explodeParticles.Take(3), p => Assert.True(p.isPlaying));
 		Assert.All(cm.trailRenderers, t => Assert.False(t.gameObject.activeSelf));
 		Assert.Equal(new Vector3(0f, 1f, z - cm.reviveBackDistance), SCharacterManager.revivePos);

@@ -193,10 +193,12 @@ namespace UnityEngine
 	public class AudioSource : Component
 	{
 		public AudioClip lastClip;
+		public int plays;
 
 		public void PlayOneShot(AudioClip clip)
 		{
 			lastClip = clip;
+			plays++;
 		}
 	}
 
