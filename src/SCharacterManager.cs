@@ -96,9 +96,9 @@ public class SCharacterManager : MonoBehaviour
 	public Text[] videoCostTexts;
 	public Text videoText;
 
-	private Ray theRay00;
-	private Ray theRay01;
-	private Ray theRay02;
+	private Ray centreRay;
+	private Ray frontRay;
+	private Ray backRay;
 
 	private RaycastHit rayHit;
 
@@ -214,9 +214,9 @@ public class SCharacterManager : MonoBehaviour
 
 
 
-		theRay00.direction = Vector3.down;
-		theRay01.direction = Vector3.down;
-		theRay02.direction = Vector3.down;
+		centreRay.direction = Vector3.down;
+		frontRay.direction = Vector3.down;
+		backRay.direction = Vector3.down;
 		rayHit = new RaycastHit();
 
 		// This is the forward distance covered during one jump at top speed. A jumpTime of 0.5 and
@@ -515,9 +515,9 @@ public class SCharacterManager : MonoBehaviour
 
 	private void PlaceRays(Vector3 pos)
 	{
-		theRay00.origin = pos;
-		theRay01.origin = theRay00.origin + Vector3.forward * charRadius;
-		theRay02.origin = theRay00.origin + Vector3.back * charRadius;
+		centreRay.origin = pos;
+		frontRay.origin = centreRay.origin + Vector3.forward * charRadius;
+		backRay.origin = centreRay.origin + Vector3.back * charRadius;
 	}
 
 	private bool IsSafe(int id)
@@ -539,8 +539,8 @@ public class SCharacterManager : MonoBehaviour
 						// charRadius ahead of and behind it. A lane is unsafe only when all three
 						// miss, so a character partly over an edge still stands.
 						PlaceRays(rigidBodies[i].transform.position + Vector3.up * 1.68f);
-						if (!Physics.Raycast(theRay00, out rayHit, 6.8f, rayCastLayerMask) && !Physics.Raycast(theRay01, out rayHit, 6.8f, rayCastLayerMask)
-							&& !Physics.Raycast(theRay02, out rayHit, 6.8f, rayCastLayerMask))
+						if (!Physics.Raycast(centreRay, out rayHit, 6.8f, rayCastLayerMask) && !Physics.Raycast(frontRay, out rayHit, 6.8f, rayCastLayerMask)
+							&& !Physics.Raycast(backRay, out rayHit, 6.8f, rayCastLayerMask))
 						{
 							// A fall is recorded in fallingBall only on the first check after a
 							// landing. A lane that goes unsafe without having just landed makes the
@@ -574,8 +574,8 @@ public class SCharacterManager : MonoBehaviour
 				if (!jumpings[id])
 				{
 					PlaceRays(rigidBodies[id].transform.position + Vector3.up * 1.68f);
-					if (!Physics.Raycast(theRay00, out rayHit, 6.8f, rayCastLayerMask) && !Physics.Raycast(theRay01, out rayHit, 6.8f, rayCastLayerMask)
-							&& !Physics.Raycast(theRay02, out rayHit, 6.8f, rayCastLayerMask))
+					if (!Physics.Raycast(centreRay, out rayHit, 6.8f, rayCastLayerMask) && !Physics.Raycast(frontRay, out rayHit, 6.8f, rayCastLayerMask)
+							&& !Physics.Raycast(backRay, out rayHit, 6.8f, rayCastLayerMask))
 					{
 						if (justLanding[id] == true)
 						{
