@@ -340,7 +340,7 @@ public class SCharacterManager : MonoBehaviour
 				// Three lanes sit at -1, 0 and +1, and four lanes at -1.5, -0.5, +0.5 and +1.5.
 				// laneDistances is indexed by laneCount - 2, so laneCount must be at least 2.
 				rigidBodies[i].transform.position = startPosTransform.position
-					+ Vector3.right * (i - ((((float)RoadManager.laneCount) - 1f) * 0.5f)) * Managers.roadManager.laneDistances[RoadManager.laneCount - 2];
+					+ Vector3.right * (i - (RoadManager.laneCount - 1f) * 0.5f) * Managers.roadManager.laneDistances[RoadManager.laneCount - 2];
 				rigidBodies[i].isKinematic = true;
 				justLanding[i] = false;
 				charAnims[i].SetTrigger("Appear");
@@ -408,7 +408,7 @@ public class SCharacterManager : MonoBehaviour
 			if (i < RoadManager.laneCount)
 			{
 				rigidBodies[i].transform.position = revivePos
-					+ Vector3.right * (i - ((((float)RoadManager.laneCount) - 1f) * 0.5f)) * Managers.roadManager.laneDistances[RoadManager.laneCount - 2];
+					+ Vector3.right * (i - (RoadManager.laneCount - 1f) * 0.5f) * Managers.roadManager.laneDistances[RoadManager.laneCount - 2];
 				rigidBodies[i].isKinematic = true;
 				justLanding[i] = false;
 				charAnims[i].SetTrigger("Appear");
@@ -483,15 +483,15 @@ public class SCharacterManager : MonoBehaviour
 						// When no pad is hit, the screen is split into laneCount equal columns.
 						// With 3 lanes, Jump03 is reached only at x at or past the screen width.
 						// With 2 lanes, neither Jump02 nor Jump03 is reached on screen.
-						if (Input.touches[i].position.x < (float)Screen.width / ((float)RoadManager.laneCount))
+						if (Input.touches[i].position.x < (float)Screen.width / RoadManager.laneCount)
 						{
 							Jump00();
 						}
-						else if (Input.touches[i].position.x < (float)Screen.width / ((float)RoadManager.laneCount) * 2)
+						else if (Input.touches[i].position.x < (float)Screen.width / RoadManager.laneCount * 2)
 						{
 							Jump01();
 						}
-						else if (Input.touches[i].position.x < (float)Screen.width / ((float)RoadManager.laneCount) * 3)
+						else if (Input.touches[i].position.x < (float)Screen.width / RoadManager.laneCount * 3)
 						{
 							Jump02();
 						}
@@ -778,11 +778,11 @@ public class SCharacterManager : MonoBehaviour
 		// The revive point keeps the start x and y and steps back reviveBackDistance along z from
 		// lane 0. With start z 0, lane 0 at z 120 and a distance of 10, the result is z 110.
 		revivePos = startPosTransform.position + Vector3.forward *
-			((rigidBodies[0].transform.position.z - reviveBackDistance - startPosTransform.position.z));
+			(rigidBodies[0].transform.position.z - reviveBackDistance - startPosTransform.position.z);
 		if (SSceneManager.revived == false)
 		{
-			int currentPercentage = Mathf.FloorToInt(((rigidBodies[0].transform.position.z - startPosTransform.position.z)
-				/ (RoadManager.destinationZPos - startPosTransform.position.z) * 100f));
+			int currentPercentage = Mathf.FloorToInt((rigidBodies[0].transform.position.z - startPosTransform.position.z)
+				/ (RoadManager.destinationZPos - startPosTransform.position.z) * 100f);
 
 			if (currentPercentage < 50)
 			{
@@ -805,8 +805,8 @@ public class SCharacterManager : MonoBehaviour
 		// Progress is lane 0's share of the start-to-destination distance, floored. With start z
 		// 0, destination 200 and z 150, the result is 75. The destination z must differ from the
 		// start z.
-		completedPercentage = Mathf.FloorToInt(((rigidBodies[0].transform.position.z - startPosTransform.position.z)
-			/ (RoadManager.destinationZPos - startPosTransform.position.z) * 100f));
+		completedPercentage = Mathf.FloorToInt((rigidBodies[0].transform.position.z - startPosTransform.position.z)
+			/ (RoadManager.destinationZPos - startPosTransform.position.z) * 100f);
 		Managers.soundManager.PlayDieSound();
 		Managers.levelManager.finishTextAnim.SetTrigger("Fail");
 		LevelManager.attempt = LevelManager.attempt + 1;
@@ -863,7 +863,7 @@ public class SCharacterManager : MonoBehaviour
 
 		// The page is the index divided by itemPerPage. With 9 items per page, item 10 is on page
 		// 1.
-		selectorPageRectTransform.anchoredPosition = shopManager.charPageRectTransforms[Mathf.FloorToInt(currentCharacter / shopManager.itemPerPage)].anchoredPosition;
+		selectorPageRectTransform.anchoredPosition = shopManager.charPageRectTransforms[currentCharacter / shopManager.itemPerPage].anchoredPosition;
 		selectorRectTransform.anchoredPosition = lockIconRectTransforms[currentCharacter].anchoredPosition;
 
 		videoCount = PlayerPrefs.GetInt("VideoCount");
@@ -1050,7 +1050,7 @@ public class SCharacterManager : MonoBehaviour
 
 			Managers.soundManager.PlaySelectCharSound();
 
-			selectorPageRectTransform.anchoredPosition = shopManager.charPageRectTransforms[Mathf.FloorToInt(currentCharacter / shopManager.itemPerPage)].anchoredPosition;
+			selectorPageRectTransform.anchoredPosition = shopManager.charPageRectTransforms[currentCharacter / shopManager.itemPerPage].anchoredPosition;
 			selectorRectTransform.anchoredPosition = lockIconRectTransforms[currentCharacter].anchoredPosition;
 
 			charSelectorAnim.SetTrigger("Select");
@@ -1087,7 +1087,7 @@ public class SCharacterManager : MonoBehaviour
 
 			Managers.soundManager.PlaySelectCharSound();
 
-			selectorRoadPageRectTransform.anchoredPosition = shopManager.roadPageRectTransforms[Mathf.FloorToInt(currentRoad / shopManager.itemPerPage)].anchoredPosition;
+			selectorRoadPageRectTransform.anchoredPosition = shopManager.roadPageRectTransforms[currentRoad / shopManager.itemPerPage].anchoredPosition;
 			selectorRoadRectTransform.anchoredPosition = lockIconRoadRectTransforms[currentRoad].anchoredPosition;
 
 			roadSelectorAnim.SetTrigger("Select");
@@ -1123,7 +1123,7 @@ public class SCharacterManager : MonoBehaviour
 
 			Managers.soundManager.PlaySelectCharSound();
 
-			selectorTrailPageRectTransform.anchoredPosition = shopManager.trailPageRectTransforms[Mathf.FloorToInt(currentTrail / shopManager.itemPerPage)].anchoredPosition;
+			selectorTrailPageRectTransform.anchoredPosition = shopManager.trailPageRectTransforms[currentTrail / shopManager.itemPerPage].anchoredPosition;
 			selectorTrailRectTransform.anchoredPosition = lockIconTrailRectTransforms[currentTrail].anchoredPosition;
 
 			trailSelectorAnim.SetTrigger("Select");
