@@ -7,14 +7,14 @@ using static Program;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of the game, played through the example's scene as a player plays it, with the
-/// rules that the job rests on beside it.
+/// One test for each thing the game does, played through the example's scene as a player plays it,
+/// with the rules that it rests on beside it.
 /// </summary>
-public class JobTests
+public class GameTests
 {
 	private SCharacterManager cm;
 
-	public JobTests()
+	public GameTests()
 	{
 		PlayerPrefs.DeleteAll();
 	}
